@@ -104,12 +104,12 @@ namespace CapstoneProjectAEReader.Business.E_book_Reader
             // title share them.
             if (epub.Title[0] != null) { epubTitle = ToFileName(epub.Title[0]); }
             xmlFile = epubTitle + ".xml";
-            string folderPath = "AeReaderData\\Temp";
+            string folderPath = Path.Combine("AeReaderData", "Temp");
             if (!Directory.Exists(folderPath))
             {
                 Directory.CreateDirectory(folderPath);
             }
-            xmlFilePath = folderPath + "\\" + xmlFile;  //AeReaderData\\Temp\\epubTitle.xml
+            xmlFilePath = Path.Combine(folderPath, xmlFile);  //AeReaderData\\Temp\\epubTitle.xml
 
             // The default bookmark file is written only once, so bookmarks already saved for this
             // title are kept on reopen.
@@ -119,7 +119,7 @@ namespace CapstoneProjectAEReader.Business.E_book_Reader
             }
 
             //export cover image to png
-            string destinationPngFilePath = folderPath + "\\" + epubTitle + ".png";
+            string destinationPngFilePath = Path.Combine(folderPath, epubTitle + ".png");
             if (!File.Exists(destinationPngFilePath))
             {
                 GetPdfThumbnail(getFileLocation, destinationPngFilePath);
@@ -719,7 +719,7 @@ namespace CapstoneProjectAEReader.Business.E_book_Reader
             ebook.CurrentPage = 0;
             // Must match the xmlFilePath built in DoLoading so the library entry finds the same
             // bookmark file; both paths are relative to the working directory.
-            ebook.BookmarkPath = "AeReaderData\\Temp\\" + ToFileName(ebook.Title) + ".xml";
+            ebook.BookmarkPath = Path.Combine("AeReaderData", "Temp", ToFileName(ebook.Title) + ".xml");
             ebook.PageCount = epub.epubPage;
             return ebook;
         }
