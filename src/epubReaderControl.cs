@@ -406,9 +406,7 @@ namespace CapstoneProjectAEReader.Business.E_book_Reader
 
         public override void DeleteBookmark(RoutedPropertyChangedEventArgs<object> e, string strSelectedItem)
         {
-            // This path starts one Title step deeper than the one AddBookmark builds for the same
-            // tree item.
-            string newXpath = "/Bookmark/Title/";
+            string newXpath = "/Bookmark/";
 
             Stack<TreeViewItem> treeViewItemStack = GetNodeParent(e.NewValue as UIElement);
 
@@ -616,7 +614,7 @@ namespace CapstoneProjectAEReader.Business.E_book_Reader
 
                 // A Title with nested Titles has its own text node as the first child, followed by
                 // the nested Titles.
-                if (xNodeList.Count > 1)
+                if (xNodeList.Count > 1 || xmlNode.Name.Equals("Bookmark"))
                 {
                     if (xmlNode.Name.Equals("Bookmark"))
                     {
@@ -765,7 +763,7 @@ namespace CapstoneProjectAEReader.Business.E_book_Reader
             if (this.getStyleSheet.item(0) != null)
             {
                 IHTMLStyleSheet styleSheet = this.getStyleSheet.item(0);
-                styleSheet.addRule("p", string.Format("font-size:{0}pt !important", size), size);
+                styleSheet.addRule("p", string.Format("font-size:{0}pt !important", size), -1);
             }
         }
         public override void SetFontType(string type)
