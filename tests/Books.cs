@@ -5,6 +5,10 @@ using System.IO;
 using System.IO.Compression;
 using System.Threading;
 using CapstoneProjectAEReader.Business.E_book_Reader;
+using Xunit;
+
+// Mono's Windows Forms, over libgdiplus and cairo, crashes when controls are made on several threads at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Tests
 {
