@@ -34,7 +34,7 @@ namespace Tests
         {
             const string quoted = "He said \"it's\"";
             var tree = new TreeView();
-            using (var control = Books.Open(Books.Make("Marked"), "Marked"))
+            using (var control = Books.Open(Books.Make("Marked")))
             {
                 Assert.Equal(new[] { "First Page", "Last Page" }, Headers(control, tree));
                 Assert.Equal("3", control.GetBookmarkPageNumber(Selecting(tree, 1), "Last Page"));
@@ -55,7 +55,7 @@ namespace Tests
         public void ASingleBookmarkIsAnItemUnderTheRoot()
         {
             var tree = new TreeView();
-            using (var control = Books.Open(Books.Make("Single"), "Single"))
+            using (var control = Books.Open(Books.Make("Single")))
             {
                 Headers(control, tree);
                 control.DeleteBookmark(Selecting(tree, 1), "Last Page");
@@ -70,7 +70,7 @@ namespace Tests
         public void AMissingFileLeavesTheTreeAsItWas()
         {
             var tree = new TreeView();
-            using (var control = Books.Open(Books.Make("Missing"), "Missing"))
+            using (var control = Books.Open(Books.Make("Missing")))
             {
                 Headers(control, tree);
                 control.LoadBookmark(tree, "Nowhere.xml");

@@ -72,15 +72,15 @@ namespace Tests
         }
 
         /// <summary>Opens the book in the control and waits until its loading has written the cover thumbnail.</summary>
-        public static epubReaderControl Open(string path, string title)
+        public static epubReaderControl Open(string path)
         {
             var control = new epubReaderControl(path);
-            Eventually(() => Image.FromFile(DataFile(title, ".png"))).Dispose();
+            Eventually(() => Image.FromFile(DataFile(Path.GetFileNameWithoutExtension(path), ".png"))).Dispose();
             return control;
         }
 
         /// <summary>Retries a read until the files that the control writes in the background are there.</summary>
-        public static T Eventually<T>(Func<T> read)
+        private static T Eventually<T>(Func<T> read)
         {
             for (int tries = 0; ; tries++)
             {

@@ -17,7 +17,7 @@ namespace Tests
             string bookmarks = Books.DataFile("Opened", ".xml");
             string cover = Books.DataFile("Opened", ".png");
 
-            using (var control = Books.Open(book, "Opened"))
+            using (var control = Books.Open(book))
             {
                 Assert.Equal(bookmarks, control.xmlFilePath);
             }
@@ -32,21 +32,22 @@ namespace Tests
             const string saved = "<Bookmark><Title Page=\"2 \" Action=\"GoTo\">Mine</Title></Bookmark>";
             File.WriteAllText(bookmarks, saved);
             File.Delete(cover);
-            Books.Open(book, "Opened").Dispose();
+            Books.Open(book).Dispose();
             Assert.Equal(saved, File.ReadAllText(bookmarks));
         }
 
         [Fact]
         public void TheLibraryEntryHoldsTheBooksDataAndUnknownForWhatItLacks()
         {
-            using (var control = Books.Open(Books.Make("Entry", "Pub House"), "Entry"))
+            string book = Books.Make("Entry", "Pub House");
+            using (var control = Books.Open(book))
             {
-                Ebook entry = control.GenerateEbookObj(Path.GetFullPath("Entry.epub"));
+                Ebook entry = control.GenerateEbookObj(book);
                 Assert.Equal(".epub", entry.Type);
                 Assert.Equal("Entry", entry.Title);
                 Assert.Equal("Ann Author", entry.Author);
                 Assert.Equal("Pub House", entry.Publisher);
-                Assert.Equal(Path.GetFullPath("Entry.epub"), entry.Path);
+                Assert.Equal(book, entry.Path);
                 Assert.True(DateTime.Now - DateTime.ParseExact(entry.ImportDate, "yyyy/MM/dd HH:mm:ss", null) < TimeSpan.FromMinutes(1));
                 Assert.Equal(0, entry.Rating);
                 Assert.Equal(0, entry.CurrentPage);
@@ -60,7 +61,7 @@ namespace Tests
         [Fact]
         public void ABookWithoutACoverHasNoThumbnail()
         {
-            using (var control = Books.Open(Books.Make("Covered"), "Covered"))
+            using (var control = Books.Open(Books.Make("Covered")))
             {
                 Assert.ThrowsAny<Exception>(() => control.GetPdfThumbnail(Books.Make("Coverless", cover: false), "Coverless.png"));
                 Assert.False(File.Exists("Coverless.png"));
