@@ -11,6 +11,7 @@ using System.Windows.Controls;
 using System.Xml;
 using System.ComponentModel;
 using System.IO;
+using System.Threading;
 using System.Windows.Forms;
 using System.Collections.Generic;
 using System.Windows.Media;
@@ -39,6 +40,7 @@ namespace CapstoneProjectAEReader.Business.E_book_Reader
         private IHTMLDocument2 IHMLDoc2;
         private IHTMLStyleSheetsCollection getStyleSheet;
         int zoomFactor = 0;
+        private SynchronizationContext uiContext;
 
         public epubReaderControl(string strFileName)
         {
@@ -88,13 +90,14 @@ namespace CapstoneProjectAEReader.Business.E_book_Reader
 
         private void DoLoading(object sender, DoWorkEventArgs e)
         {
-            // Runs on a BackgroundWorker thread started by the constructor; CheckLoading stays
-            // "Loading" until DocumentCompleted fires.
+            // Runs on a BackgroundWorker thread started by the constructor, so the page is handed to
+            // the WebBrowser on the UI thread; CheckLoading stays "Loading" until DocumentCompleted
+            // fires.
             Epub epub = new Epub(getFileLocation);
             string html = null;
             html = epub.GetContentAsHtml();
 
-            epubReader.DocumentText = html;
+            uiContext.Post(state => epubReader.DocumentText = html, null);
             getLastPage = null;
             getTotalPage = epub.epubPage;
             string xmlFile;
@@ -102,7 +105,7 @@ namespace CapstoneProjectAEReader.Business.E_book_Reader
             string epubTitle = "Unknown";
             // Bookmark and cover files are named after the first title, so two books with the same
             // title share them.
-            if (epub.Title[0] != null) { epubTitle = ToFileName(epub.Title[0]); }
+            if (epub.Title.Count > 0 && epub.Title[0] != null) { epubTitle = ToFileName(epub.Title[0]); }
             xmlFile = epubTitle + ".xml";
             string folderPath = Path.Combine("AeReaderData", "Temp");
             if (!Directory.Exists(folderPath))
@@ -133,6 +136,7 @@ namespace CapstoneProjectAEReader.Business.E_book_Reader
 
         public void startEPUBLoading()
         {
+            uiContext = SynchronizationContext.Current;
             BackgroundWorker bg = new BackgroundWorker();
             bg.DoWork += new DoWorkEventHandler(DoLoading);
             bg.RunWorkerAsync();
@@ -148,7 +152,8 @@ namespace CapstoneProjectAEReader.Business.E_book_Reader
             {
 
                 // Picks the hr marker whose top is closest at or above the scroll position; with
-                // equal distances the later marker wins because of <=.
+                // equal distances the later marker wins because of <=. The book's own hr elements
+                // are skipped.
                 int position = HTMLDoc.documentElement.getAttribute("scrollTop");
                 int ItemPosition = 0;
                 int diff = 0;
@@ -159,7 +164,7 @@ namespace CapstoneProjectAEReader.Business.E_book_Reader
                     ItemPosition = hr.offsetTop;
                     diff = position - ItemPosition;
 
-                    if (diff >= 0 && diff <= nearestDiff)
+                    if (diff >= 0 && diff <= nearestDiff && hr.id != null && hr.id.StartsWith("headpage"))
                     {
                         nearestDiff = diff;
                         currentPage = hr.id;
@@ -243,7 +248,7 @@ namespace CapstoneProjectAEReader.Business.E_book_Reader
                     {
                         int position = hr.offsetTop + 10;
                         HTMLDoc.parentWindow.scrollTo(0, position);
-                        currentPage = "0";
+                        currentPage = "1";
                         break;
                     }
                 }
@@ -280,7 +285,7 @@ namespace CapstoneProjectAEReader.Business.E_book_Reader
         }
         public override void ZoomIn()
         {
-            // Zoom moves in steps of 20 and stays between 0 and 300: from 280 one more step gives
+            // Zoom moves in steps of 20 and stays between 20 and 300: from 280 one more step gives
             // 300, after which only the message shows.
             if (zoomFactor <= 280)
             {
@@ -300,8 +305,8 @@ namespace CapstoneProjectAEReader.Business.E_book_Reader
 
         public override void ZoomOut()
         {
-            // At 20 one more step gives 0; below 20 only the message shows.
-            if (zoomFactor >= 20)
+            // At 40 one more step gives 20; from 20 down only the message shows.
+            if (zoomFactor > 20)
             {
                 zoomFactor -= 20;
                 object obj = System.Convert.ToInt32(zoomFactor);
@@ -442,9 +447,10 @@ namespace CapstoneProjectAEReader.Business.E_book_Reader
             var parentNode = xDoc.SelectSingleNode(newXpath);
             if (parentNode != null)
             {
-                // Setting InnerText replaces all content of the node, including any nested Title
-                // children and their attributes.
-                parentNode.InnerText = strUpdateItem;
+                // Only the node's own text is renamed, keeping the whitespace around it; nested Title
+                // children and their attributes stay.
+                var text = parentNode.SelectSingleNode("text()");
+                text.Value = text.Value.Replace(text.Value.Trim(), strUpdateItem);
             }
             xDoc.Save(xmlFilePath);
         }
@@ -735,6 +741,9 @@ namespace CapstoneProjectAEReader.Business.E_book_Reader
                 // The cover is scaled to exactly 300x400 pixels without keeping its aspect ratio.
                 var thumbnail = image.GetThumbnailImage(300, 400, null, IntPtr.Zero);
                 thumbnail.Save(destinationPngFilePath, ImageFormat.Png);
+                thumbnail.Dispose();
+                image.Dispose();
+                ms.Dispose();
                 html = null;
             }
             catch (Exception ex)

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using CapstoneProjectAEReader.Business.E_book_Reader;
@@ -48,6 +49,22 @@ namespace Tests
 
                 control.DeleteBookmark(Selecting(tree, 1), "Last Page");
                 Assert.Equal(new[] { "First Page", "Middle" }, Headers(control, tree));
+            }
+        }
+
+        [Fact]
+        public void RenamingABookmarkKeepsTheBookmarksUnderIt()
+        {
+            var tree = new TreeView();
+            using (var control = Books.Open(Books.Make("Nested")))
+            {
+                File.WriteAllText(control.xmlFilePath, "<Bookmark>\n  <Title Page=\"1 \" Action=\"GoTo\">Chapter\n"
+                    + "    <Title Page=\"2 \" Action=\"GoTo\">Section</Title>\n  </Title>\n</Bookmark>");
+                Headers(control, tree);
+                control.UpdateBookmark(Selecting(tree, 0), "Chapter", "Part");
+
+                Assert.Equal(new[] { "Part" }, Headers(control, tree));
+                Assert.Equal("Section", ((TreeViewItem)((TreeViewItem)Root(tree).Items[0]).Items[0]).Header);
             }
         }
 

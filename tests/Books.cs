@@ -26,7 +26,7 @@ namespace Tests
             return Path.Combine("AeReaderData", "Temp", title + extension);
         }
 
-        public static string Make(string title, string publisher = null, bool cover = true)
+        public static string Make(string title, string publisher = null, bool cover = true, bool titled = true)
         {
             string path = Path.GetFullPath(title + ".epub");
             using (var zip = new ZipArchive(File.Create(path), ZipArchiveMode.Create))
@@ -36,7 +36,7 @@ namespace Tests
                     + "<rootfile full-path=\"content.opf\" media-type=\"application/oebps-package+xml\"/></rootfiles></container>");
                 Write(zip, "content.opf", "<package xmlns=\"http://www.idpf.org/2007/opf\" version=\"3.0\" unique-identifier=\"id\">"
                     + "<metadata xmlns:dc=\"http://purl.org/dc/elements/1.1/\"><dc:identifier id=\"id\">" + title + "</dc:identifier>"
-                    + "<dc:title>" + title + "</dc:title><dc:creator>Ann Author</dc:creator><dc:language>en</dc:language>"
+                    + (titled ? "<dc:title>" + title + "</dc:title>" : "") + "<dc:creator>Ann Author</dc:creator><dc:language>en</dc:language>"
                     + (publisher == null ? "" : "<dc:publisher>" + publisher + "</dc:publisher>") + "</metadata><manifest>"
                     + "<item id=\"nav\" href=\"nav.xhtml\" media-type=\"application/xhtml+xml\" properties=\"nav\"/>"
                     + (cover ? "<item id=\"cover\" href=\"cover.png\" media-type=\"image/png\" properties=\"cover-image\"/>" : "")

@@ -37,6 +37,17 @@ namespace Tests
         }
 
         [Fact]
+        public void ABookWithoutATitleIsFiledUnderUnknown()
+        {
+            string book = Books.Make("Unknown", titled: false);
+            using (var control = Books.Open(book))
+            {
+                Assert.Equal(Books.DataFile("Unknown", ".xml"), control.xmlFilePath);
+                Assert.Equal(control.xmlFilePath, control.GenerateEbookObj(book).BookmarkPath);
+            }
+        }
+
+        [Fact]
         public void TheLibraryEntryHoldsTheBooksDataAndUnknownForWhatItLacks()
         {
             string book = Books.Make("Entry", "Pub House");
