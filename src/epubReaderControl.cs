@@ -28,24 +28,24 @@ namespace CapstoneProjectAEReader.Business.E_book_Reader
         [DllImport("user32.dll", SetLastError = true)]
         static extern void keybd_event(byte bVk, byte bScan, int dwFlags, int dwExtraInfo);
 
-        int getTotalPage = 0;
+        int totalPage = 0;
         string currentPage = "0";
         string progress = "Loading";
         private HTMLDocument HTMLDoc;
         private IHTMLElementCollection HrElementCollection;
-        private IHTMLElement getLastPage = null;
-        private string getFileLocation;
+        private IHTMLElement lastPageMarker = null;
+        private string fileLocation;
         public XmlDocument xDoc = null;
         public string xmlFilePath;
-        private IHTMLDocument2 IHMLDoc2;
-        private IHTMLStyleSheetsCollection getStyleSheet;
+        private IHTMLDocument2 HTMLDoc2;
+        private IHTMLStyleSheetsCollection styleSheets;
         int zoomFactor = 0;
         private SynchronizationContext uiContext;
 
         public epubReaderControl(string strFileName)
         {
             InitializeComponent();
-            getFileLocation = strFileName;
+            fileLocation = strFileName;
             startEPUBLoading();
         }
 
@@ -58,8 +58,8 @@ namespace CapstoneProjectAEReader.Business.E_book_Reader
             // Page markers are hr elements with ids of the form "headpageN"; every page method
             // locates pages through them.
             HrElementCollection = HTMLDoc.getElementsByTagName("hr");
-            this.IHMLDoc2 = (mshtml.IHTMLDocument2)epubReader.Document.DomDocument;
-            this.getStyleSheet = this.IHMLDoc2.styleSheets;
+            this.HTMLDoc2 = (mshtml.IHTMLDocument2)epubReader.Document.DomDocument;
+            this.styleSheets = this.HTMLDoc2.styleSheets;
             // Zoom restarts at 100 for every newly loaded document.
             zoomFactor = 100;
             progress = "Done";
@@ -69,9 +69,9 @@ namespace CapstoneProjectAEReader.Business.E_book_Reader
         {
             HTMLDoc.body.style.color = "white";
             HTMLDoc.body.style.background = "black";
-            if (this.getStyleSheet.item(0) != null)
+            if (this.styleSheets.item(0) != null)
             {
-                IHTMLStyleSheet styleSheet = this.getStyleSheet.item(0);
+                IHTMLStyleSheet styleSheet = this.styleSheets.item(0);
                 styleSheet.addRule("p", "color:white !important", -1);
             }
         }
@@ -80,9 +80,9 @@ namespace CapstoneProjectAEReader.Business.E_book_Reader
         {
             HTMLDoc.body.style.fontSize = 24;
             HTMLDoc.body.style.fontFamily = "Gabriola";
-            if (this.getStyleSheet.item(0) != null)
+            if (this.styleSheets.item(0) != null)
             {
-                IHTMLStyleSheet styleSheet = this.getStyleSheet.item(0);
+                IHTMLStyleSheet styleSheet = this.styleSheets.item(0);
                 styleSheet.addRule("p", "font-size:24pt !important", -1);
                 styleSheet.addRule("p", "font-family:Arial !important;", -1);
             }
@@ -93,13 +93,13 @@ namespace CapstoneProjectAEReader.Business.E_book_Reader
             // Runs on a BackgroundWorker thread started by the constructor, so the page is handed to
             // the WebBrowser on the UI thread; CheckLoading stays "Loading" until DocumentCompleted
             // fires.
-            Epub epub = new Epub(getFileLocation);
+            Epub epub = new Epub(fileLocation);
             string html = null;
             html = epub.GetContentAsHtml();
 
             uiContext.Post(state => epubReader.DocumentText = html, null);
-            getLastPage = null;
-            getTotalPage = epub.epubPage;
+            lastPageMarker = null;
+            totalPage = epub.epubPage;
             string xmlFile;
             //export bookmark to xml
             string epubTitle = "Unknown";
@@ -118,14 +118,14 @@ namespace CapstoneProjectAEReader.Business.E_book_Reader
             // title are kept on reopen.
             if (!File.Exists(xmlFilePath))
             {
-                ExportBookmarksToXml(getFileLocation, xmlFilePath);
+                ExportBookmarksToXml(fileLocation, xmlFilePath);
             }
 
             //export cover image to png
             string destinationPngFilePath = Path.Combine(folderPath, epubTitle + ".png");
             if (!File.Exists(destinationPngFilePath))
             {
-                GetPdfThumbnail(getFileLocation, destinationPngFilePath);
+                GetPdfThumbnail(fileLocation, destinationPngFilePath);
             }
         }
 
@@ -189,8 +189,8 @@ namespace CapstoneProjectAEReader.Business.E_book_Reader
 
             if (HrElementCollection != null)
             {
-                // getTotalPage is the upper bound; at the last page this does nothing.
-                if (pageNo < getTotalPage)
+                // totalPage is the upper bound; at the last page this does nothing.
+                if (pageNo < totalPage)
                 {
                     pageNo++;
                     currentPage = (pageNo).ToString();
@@ -259,27 +259,27 @@ namespace CapstoneProjectAEReader.Business.E_book_Reader
         {
             // The last-page marker is looked up once and cached; DoLoading resets the cache to
             // null for a new book.
-            if (getLastPage == null)
+            if (lastPageMarker == null)
             {
-                string ID = "headpage" + getTotalPage;
+                string ID = "headpage" + totalPage;
                 foreach (IHTMLElement hr in HrElementCollection)
                 {
                     string gettingId = hr.getAttribute("id");
                     if (gettingId == ID)
                     {
-                        getLastPage = hr;
-                        int position = getLastPage.offsetTop + 10;
+                        lastPageMarker = hr;
+                        int position = lastPageMarker.offsetTop + 10;
                         HTMLDoc.parentWindow.scrollTo(0, position);
-                        currentPage = (getTotalPage).ToString();
+                        currentPage = (totalPage).ToString();
                         break;
                     }
                 }
             }
             else
             {
-                int position = getLastPage.offsetTop + 10;
+                int position = lastPageMarker.offsetTop + 10;
                 HTMLDoc.parentWindow.scrollTo(0, position);
-                currentPage = (getTotalPage).ToString();
+                currentPage = (totalPage).ToString();
             }
 
         }
@@ -327,9 +327,9 @@ namespace CapstoneProjectAEReader.Business.E_book_Reader
                 int pageNo = pageNumber;
                 int position = 0;
 
-                // Pages 0 through getTotalPage are accepted; the page number is stored even if no
+                // Pages 0 through totalPage are accepted; the page number is stored even if no
                 // matching marker exists.
-                if (HrElementCollection != null && pageNo >= 0 && pageNo <= getTotalPage)
+                if (HrElementCollection != null && pageNo >= 0 && pageNo <= totalPage)
                 {
                     currentPage = (pageNo).ToString();
                     string ID = "headpage" + currentPage;
@@ -757,9 +757,9 @@ namespace CapstoneProjectAEReader.Business.E_book_Reader
         {
             HTMLDoc.body.style.color = "white";
             HTMLDoc.body.style.background = "black";
-            if (this.getStyleSheet.item(0) != null)
+            if (this.styleSheets.item(0) != null)
             {
-                IHTMLStyleSheet styleSheet = this.getStyleSheet.item(0);
+                IHTMLStyleSheet styleSheet = this.styleSheets.item(0);
                 // The !important p rule overrides the book's own paragraph colours; the body style
                 // covers text outside p elements.
                 styleSheet.addRule("p", "color:white !important", -1);
@@ -769,9 +769,9 @@ namespace CapstoneProjectAEReader.Business.E_book_Reader
         public override void SetFontSize(int size)
         {
             HTMLDoc.body.style.fontSize = size;
-            if (this.getStyleSheet.item(0) != null)
+            if (this.styleSheets.item(0) != null)
             {
-                IHTMLStyleSheet styleSheet = this.getStyleSheet.item(0);
+                IHTMLStyleSheet styleSheet = this.styleSheets.item(0);
                 styleSheet.addRule("p", string.Format("font-size:{0}pt !important", size), -1);
             }
         }
@@ -779,9 +779,9 @@ namespace CapstoneProjectAEReader.Business.E_book_Reader
         {
             HTMLDoc.body.style.fontFamily = type;
 
-            if (this.getStyleSheet.item(0) != null)
+            if (this.styleSheets.item(0) != null)
             {
-                IHTMLStyleSheet styleSheet = this.getStyleSheet.item(0);
+                IHTMLStyleSheet styleSheet = this.styleSheets.item(0);
                 // Rules are appended to the first stylesheet, so repeated calls add rules and the
                 // last one added takes effect.
                 styleSheet.addRule("p", $"font-family:{type} !important;", -1);
