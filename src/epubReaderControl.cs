@@ -392,8 +392,8 @@ namespace CapstoneProjectAEReader.Business.E_book_Reader
             // selected header, not only an exact match.
             newXpath = newXpath + "[contains(text()," + ToXPathLiteral(strSelectedItem.Trim()) + ")]";
 
-            var parentNode = xDoc.SelectSingleNode(newXpath);
-            if (parentNode != null)
+            var selectedBookmark = xDoc.SelectSingleNode(newXpath);
+            if (selectedBookmark != null)
             {
                 var newBookmark = xDoc.CreateElement("Title");
                 newBookmark.InnerText = strAddingItem;
@@ -403,7 +403,7 @@ namespace CapstoneProjectAEReader.Business.E_book_Reader
                 newBookmark.SetAttribute("Action", "GoTo");
                 // The new bookmark is added as a sibling of the matched node, at the end of its
                 // parent.
-                parentNode.ParentNode.AppendChild(newBookmark);
+                selectedBookmark.ParentNode.AppendChild(newBookmark);
             }
             // The file is saved after every call, whether or not a node matched.
             xDoc.Save(xmlFilePath);
@@ -444,12 +444,12 @@ namespace CapstoneProjectAEReader.Business.E_book_Reader
             newXpath = newXpath.Substring(0, newXpath.Length - 1);
             newXpath = newXpath + "[contains(text()," + ToXPathLiteral(strSelectedItem.Trim()) + ")]";
 
-            var parentNode = xDoc.SelectSingleNode(newXpath);
-            if (parentNode != null)
+            var selectedBookmark = xDoc.SelectSingleNode(newXpath);
+            if (selectedBookmark != null)
             {
                 // Only the node's own text is renamed, keeping the whitespace around it; nested Title
                 // children and their attributes stay.
-                var text = parentNode.SelectSingleNode("text()");
+                var text = selectedBookmark.SelectSingleNode("text()");
                 text.Value = text.Value.Replace(text.Value.Trim(), strUpdateItem);
             }
             xDoc.Save(xmlFilePath);
@@ -518,11 +518,11 @@ namespace CapstoneProjectAEReader.Business.E_book_Reader
             newXpath = newXpath.Substring(0, newXpath.Length - 1);
             newXpath = newXpath + "[contains(text()," + ToXPathLiteral(strSelectedItem.Trim()) + ")]";
 
-            var parentNode = xDoc.SelectSingleNode(newXpath);
-            if (parentNode != null)
+            var selectedBookmark = xDoc.SelectSingleNode(newXpath);
+            if (selectedBookmark != null)
             {
 
-                var attribute = parentNode.Attributes["Page"];
+                var attribute = selectedBookmark.Attributes["Page"];
                 if (attribute != null)
                 {
                     string attributes = attribute.Value;
