@@ -94,8 +94,7 @@ namespace CapstoneProjectAEReader.Business.E_book_Reader
             // the WebBrowser on the UI thread; CheckLoading stays "Loading" until DocumentCompleted
             // fires.
             Epub epub = new Epub(fileLocation);
-            string html = null;
-            html = epub.GetContentAsHtml();
+            string html = epub.GetContentAsHtml();
 
             uiContext.Post(state => epubReader.DocumentText = html, null);
             lastPageMarker = null;
@@ -292,7 +291,7 @@ namespace CapstoneProjectAEReader.Business.E_book_Reader
                 zoomFactor += 20;
                 // ExecWB takes its arguments by reference as boxed objects, so the int is boxed
                 // first.
-                object obj = System.Convert.ToInt32(zoomFactor);
+                object obj = zoomFactor;
                 object nothing = IntPtr.Zero;
                 SHDocVw.WebBrowser wb = (SHDocVw.WebBrowser)(epubReader.ActiveXInstance);
                 wb.ExecWB(SHDocVw.OLECMDID.OLECMDID_OPTICAL_ZOOM, SHDocVw.OLECMDEXECOPT.OLECMDEXECOPT_DONTPROMPTUSER, ref obj, ref nothing);
@@ -309,7 +308,7 @@ namespace CapstoneProjectAEReader.Business.E_book_Reader
             if (zoomFactor > 20)
             {
                 zoomFactor -= 20;
-                object obj = System.Convert.ToInt32(zoomFactor);
+                object obj = zoomFactor;
                 object nothing = IntPtr.Zero;
                 SHDocVw.WebBrowser wb = (SHDocVw.WebBrowser)(epubReader.ActiveXInstance);
                 wb.ExecWB(SHDocVw.OLECMDID.OLECMDID_OPTICAL_ZOOM, SHDocVw.OLECMDEXECOPT.OLECMDEXECOPT_DONTPROMPTUSER, ref obj, ref nothing);
@@ -484,11 +483,8 @@ namespace CapstoneProjectAEReader.Business.E_book_Reader
                 item.Header = xDoc.DocumentElement.Name;
                 tvBookmark.Items.Add(item);
 
-                TreeViewItem treeNode = new TreeViewItem();
-
-                treeNode = (TreeViewItem)tvBookmark.Items[0];
                 // xDoc is kept for the bookmark edit methods, which query and save it.
-                addTreeNode(xDoc.DocumentElement, treeNode);
+                addTreeNode(xDoc.DocumentElement, item);
                 foreach (TreeViewItem treeItem in tvBookmark.Items)
                     treeItem.IsExpanded = true;
             }
@@ -568,11 +564,9 @@ namespace CapstoneProjectAEReader.Business.E_book_Reader
         {
             try
             {
-                int totalPage = 0;
                 Epub epub = new Epub(SourceEpubPath);
-                string html = epub.GetContentAsHtml();
-
-                totalPage = epub.epubPage;
+                epub.GetContentAsHtml(); // fills epubPage
+                int totalPage = epub.epubPage;
 
                 XmlDocument doc = new XmlDocument();
                 XmlNode bookmark = doc.AppendChild(doc.CreateElement("Bookmark"));
@@ -707,7 +701,7 @@ namespace CapstoneProjectAEReader.Business.E_book_Reader
                 ebook.Type = ".epub";
             }
             var epub = new Epub(filePath);
-            var html = epub.GetContentAsHtml();
+            epub.GetContentAsHtml(); // fills epubPage
             ebook.Title = "Unknown";
             ebook.Author = "Unknown";
             ebook.Publisher = "Unknown";
@@ -733,7 +727,7 @@ namespace CapstoneProjectAEReader.Business.E_book_Reader
             try
             {
                 var epub = new Epub(sourcePdfFilePath);
-                var html = epub.GetContentAsHtml();
+                epub.GetContentAsHtml(); // fills coverBase64
                 byte[] imageBytes = Convert.FromBase64String(epub.coverBase64);
                 var ms = new MemoryStream(imageBytes, 0, imageBytes.Length);
                 ms.Write(imageBytes, 0, imageBytes.Length);
@@ -744,7 +738,6 @@ namespace CapstoneProjectAEReader.Business.E_book_Reader
                 thumbnail.Dispose();
                 image.Dispose();
                 ms.Dispose();
-                html = null;
             }
             catch (Exception ex)
             {
